@@ -507,9 +507,9 @@ public class Car_Script:MonoBehaviour
 				wheelAngle = wheelAngle - wheelChange;
 			else
 				wheelAngle = wheelAngle + wheelChange;
+			}
 			
 			SetWheelRotation(wheelAngle);
-			}
 		}
 	}
 	

@@ -29,7 +29,7 @@ public class LevelAnimation : MonoBehaviour
         {
             if (Loop == false)
             {
-                thereAreMoreFrames = false;
+                yield break;
             }
             else
             {

@@ -98,9 +98,8 @@ public class LevelSelection : MonoBehaviour
 
         bool active;
         active = false;
-        // The saved "Level" value (1 if unset) is the highest playable level; every level up to
-        // and including it gets the unlocked style.
-        if (PlayerPrefs.GetInt("Level", 1) >= level)
+        // Level 1 and every level whose "LockedLevel<n>" key is set get the unlocked style.
+        if (level == 1 || PlayerPrefs.GetInt("LockedLevel" + level) != 0)
             active = false;
         else
             active = true;

@@ -57,8 +57,7 @@ public class Menu_main : MonoBehaviour
     {
         // The indicator lights toggle at most once per second, which gives a blink.
         if (Time.time - lastTimeLight >= 1) {
-            // This method is not an IEnumerator, so StartCoroutine by name does not start it.
-            StartCoroutine("animCarLights");
+            animCarLights();
         }
 
         FrontLeftWheel.steerAngle = carSteerAngle;
@@ -174,8 +173,8 @@ public class Menu_main : MonoBehaviour
     public virtual void  DrawMainMenu()
     {
         if (GUI.Button(new Rect(0.7f * w, 0.1f * h, 0.2f * w, 0.1f * h), string.Empty, PlayButtonStyle)) {
-            // Play opens scene build index 11, which must be the level selection scene.
-            Application.LoadLevel(11);
+            // Play opens the level selection scene.
+            Application.LoadLevel("LevelsMenu");
         }
 		
         if (GUI.Button(new Rect(0.7f * w, 0.25f * h, 0.2f * w, 0.1f * h), string.Empty, AboutButtonStyle)) {

@@ -1,0 +1,6 @@
+public enum eCameraAngles
+{
+	Normal,
+	BirdView,
+	Hud
+}
