@@ -34,7 +34,7 @@ public class GameTests
 
 	static bool Shows(string name) => Engine.drawn.Any(d => d.name == name);
 
-	static WheelCollider[] Wheels() => Engine.objects.Select(o => o.GetComponent<WheelCollider>()).Where(w => w != null).ToArray();
+	static T[] All<T>() where T : Component => Engine.objects.Select(o => o.GetComponent<T>()).Where(c => c != null).ToArray();
 
 	[Fact]
 	public void AboutOpensTheAboutWindowAndItsBackButtonClosesIt()
@@ -69,7 +69,7 @@ public class GameTests
 	public void TheDemoCarsIndicatorsBlinkOnceASecond()
 	{
 		Play("MainMenu");
-		var lights = Engine.objects.Select(o => o.GetComponent<Light>()).Where(l => l != null).ToArray();
+		var lights = All<Light>();
 		var values = new List<float>();
 		for (int frame = 0; frame < 160; frame++)
 		{
@@ -87,7 +87,7 @@ public class GameTests
 	public void TheDemoCarTurnsAroundAtEachEndOfItsRun()
 	{
 		Play("MainMenu", "move Car 0 0 -1", "frames 2");
-		var wheels = Wheels();
+		var wheels = All<WheelCollider>();
 		Assert.Equal(2, wheels[0].motorTorque);
 		Assert.Equal(15, wheels[0].steerAngle);
 		Assert.All(wheels, wheel => Assert.Equal(1000, wheel.brakeTorque));
@@ -196,7 +196,7 @@ public class GameTests
 	public void ThePedalsDriveAndBrakeAndTheWheelSteers()
 	{
 		Play("1", "touch 1 1190 100", "frames 2");
-		var wheels = Wheels();
+		var wheels = All<WheelCollider>();
 		Assert.True(wheels[0].motorTorque > 0);
 		Run("touch 2 1190 380", "frames", "release 2", "frames 2");
 		Assert.True(wheels[0].motorTorque < 0);
@@ -220,7 +220,7 @@ public class GameTests
 	public void AtHighWheelRpmTheGearChangesAndThePitchStaysAtTwoOrBelow()
 	{
 		Play("1", "touch 1 1190 100", "rpm 1000", "frames 2");
-		float ratio = Get<Car_Script>("Car").EngineTorque / Wheels()[0].motorTorque;
+		float ratio = Get<Car_Script>("Car").EngineTorque / All<WheelCollider>()[0].motorTorque;
 		Assert.True(ratio < 4.31f && 1000 * ratio < 3000, "gear ratio " + ratio);
 		Assert.InRange(Get<AudioSource>("Car").pitch, 1, 2);
 	}
