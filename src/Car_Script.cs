@@ -129,6 +129,8 @@ public class Car_Script:MonoBehaviour
 	public virtual void  Awake ()
 	{
 		startTime = (( int)Time.time);
+		w = Screen.width;
+		h = Screen.height;
 	}
 	public virtual void  Start ()
 	{
@@ -476,14 +478,14 @@ public class Car_Script:MonoBehaviour
 				}
 			}
 			
-			// Set the rotation for the actual wheel game object
-			SetWheelRotation(wheelAngle);		
-				
 			// Clamp to maximum bounds defined in the inspector
 			if(wheelAngle > maximumAngle)
 				wheelAngle = maximumAngle;
 			else if (wheelAngle < -maximumAngle)
 				wheelAngle = -maximumAngle;
+			
+			// Set the rotation for the actual wheel game object
+			SetWheelRotation(wheelAngle);		
 			
 			// The current touch angle is kept so that the next frame applies only the change since
 			// this one.
@@ -625,8 +627,8 @@ public class Car_Script:MonoBehaviour
 			
 			GUI.EndGroup ();
 		
-			// firstStart starts true, so the slide-in tween starts only once. Whichever dialog
-			// appears first claims it.
+			// firstStart is true while driving, so the slide-in tween starts once for each dialog
+			// that appears.
 			if (firstStart == isSuccess) {
 				firstStart = false;
 				// The dialog group slides from 0.8 of the screen width to the left edge over one
@@ -738,8 +740,9 @@ public class Car_Script:MonoBehaviour
 			
 			CameraButtonStyle.normal.background = NormalViewTex;
 			
-			transform.Find ("Main Camera").transform.Translate (new Vector3 (0, 3.1f, -15));
-			transform.Find ("Main Camera").transform.Rotate (new Vector3 (21.801410f, 0, 0));
+			// This undoes the BirdView and Hud moves, so the camera is back at its Normal pose.
+			transform.Find ("Main Camera").transform.Translate (new Vector3 (0, -1.508598f, -12.643355f));
+			transform.Find ("Main Camera").transform.Rotate (new Vector3 (11.801410f, 0, 0));
 			cameraCurrentView = eCameraAngles.Normal;
 			CameraViewChanged = false;
 			
@@ -790,7 +793,7 @@ public class Car_Script:MonoBehaviour
 		// longer updated.
 		if(startTime < timeDuration)
 		{
-			Timee.text="00:"+Etimer;
+			Timee.text=(Etimer/60).ToString("00")+":"+(Etimer%60).ToString("00");
 		}
 		else
 		{
@@ -841,6 +844,7 @@ public class Car_Script:MonoBehaviour
 		// pass.
 		UpdateSettings();
 		if (!levelCompleted && !isCrashed && !timeOver && !isPaused) {
+			firstStart = true;
 			
 			if (ForwardButtonPressed)
 				GUI.DrawTexture (btnForwardRect, ForwardButtonActiveText);
@@ -913,8 +917,6 @@ public class Car_Script:MonoBehaviour
 		trackerLookup = new Hashtable();
 		firstStart = true;
 		animationTime = 0.4f;
-		w = Screen.width;
-		h = Screen.height;
 		cameraCurrentView = eCameraAngles.Normal;
 		maximumAngle = 500f;
 		deltaPivot = Vector2.zero;

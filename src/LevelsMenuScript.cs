@@ -37,13 +37,7 @@ public class LevelsMenuScript : MonoBehaviour
     public GUIStyle labels;
 
 
-    /// <summary>
-    /// The screen size is read here as a first value only; Start reads it again after forcing
-    /// landscape.
-    /// </summary>
     public LevelsMenuScript() {
-        w = Screen.width;
-        h = Screen.height;
         Page = 1;
     }
 
@@ -70,7 +64,7 @@ public class LevelsMenuScript : MonoBehaviour
         levelFramePos = new Rect(0, 0.05f * menuPos.height, menuPos.width, 0.54f * menuPos.width);
         levelslogoPos = new Rect(0.35f * menuPos.width, 0.85f * menuPos.height, 0.28f * menuPos.width, 0.08f * menuPos.width);
 
-        // w and h are read again after the orientation change so that later layout uses landscape
+        // w and h are read after the orientation change so that later layout uses landscape
         // sizes.
         Screen.orientation = ScreenOrientation.Landscape;
         w = Screen.width;

@@ -29,8 +29,6 @@ public class Menu_main : MonoBehaviour
     public int intensity;
 
     public Menu_main() {
-        w = Screen.width;
-        h = Screen.height;
         // The car starts in reverse with a torque of -2 and its wheels steered at 15 degrees.
         carDirection = -2;
         carSteerAngle = 15;
@@ -223,7 +221,7 @@ public class Menu_main : MonoBehaviour
         // The group starts at 0,0, so this full-screen rect lines up with the group.
         GUI.DrawTexture(AboutWindowRect.rect, AboutTexture);
         if (GUI.Button(MoreAppsButtonRect.rect, string.Empty, MoreAppsBtnStyle))
-            Application.OpenURL("https://play.google.com/store/apps/developer?id=raltevo games");
+            Application.OpenURL("https://play.google.com/store/apps/developer?id=raltevo+games");
         if (GUI.Button(BackButtonRect.rect, string.Empty, BackButtonStyle)) {
             showAbout = false;
         }

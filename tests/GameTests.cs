@@ -189,7 +189,7 @@ public class GameTests
 		Assert.Equal("00:35", Get<GUIText>("Timer").text);
 		Assert.Equal("three", Get<GUITexture>("Chances").texture.name);
 		Play("22", "wait 4.5");
-		Assert.Equal("00:99", Get<GUIText>("Timer").text);
+		Assert.Equal("01:39", Get<GUIText>("Timer").text);
 	}
 
 	[Fact]
@@ -252,6 +252,9 @@ public class GameTests
 		Assert.Equal(3, Stars());
 		Run("click 630 360");
 		Assert.Equal(23, Application.loadedLevel);
+		// A pause that was resumed before the win leaves the stars to hide and animate as well.
+		Play("22", "click 50 60", "wait 1.5", "click 630 290", "send Car OnCollisionEnter win", "wait 2.5");
+		Assert.Equal(3, Stars());
 		Play("1", "wait 15.5", "send Car OnCollisionEnter win", "wait 2.5");
 		Assert.Equal(24, Engine.prefs["1"]);
 		Assert.Equal(1, Stars());
@@ -286,12 +289,18 @@ public class GameTests
 	public void TheCameraButtonCyclesTheViewsAndTheMirrorIsOnInHudAlone()
 	{
 		Play("1", "frames");
-		var mirror = GameObject.Find("Car").transform.Find("MirrorCamera").gameObject;
+		var car = GameObject.Find("Car").transform;
+		var mirror = car.Find("MirrorCamera").gameObject;
+		var camera = car.Find("Main Camera");
+		var (position, forward, up) = (camera.position, camera.forward, camera.up);
 		foreach (var (icon, mirrored) in new[] { ("topView", false), ("steerView", true), ("backView", false) })
 		{
 			Run("click 1200 60");
 			Assert.True(Shows(icon));
 			Assert.Equal(mirrored, mirror.activeSelf);
 		}
+		// Back in the normal view, the camera is where it started and faces the same way.
+		float Off(Vector3 now, Vector3 before) => (now + before * -1).magnitude;
+		Assert.InRange(Off(camera.position, position) + Off(camera.forward, forward) + Off(camera.up, up), 0, 0.001f);
 	}
 }
