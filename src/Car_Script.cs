@@ -128,7 +128,7 @@ public class Car_Script:MonoBehaviour
 
 	public virtual void  Awake ()
 	{
-		startTime = (( int)Time.time);
+		startTime = (int)Time.time;
 		w = Screen.width;
 		h = Screen.height;
 	}
@@ -193,8 +193,6 @@ public class Car_Script:MonoBehaviour
 			timeDuration=100;
 
 		if (TotalChance == 3) {
-			Chances.texture = one;
-			Chances.texture = two;
 			Chances.texture = three;
 		}
 
@@ -295,7 +293,7 @@ public class Car_Script:MonoBehaviour
 		Star3ActiveRect = new LTRect(-0.4f * w, 0.99f * h, 0.9f * w, 0.9f * w);
 		
 		CameraRect = new LTRect(0.9f * w, 0.01f * h, 0.09f * w, 0.09f * w);
-		PausedRect = new LTRect(0*w, 0.015f * h, 0.08f * w, 0.08f * w);
+		PausedRect = new LTRect(0, 0.015f * h, 0.08f * w, 0.08f * w);
 		
 		// The steering touch area is a fixed 400 pixels wide, unlike the other controls, which
 		// scale with the screen.
@@ -366,7 +364,6 @@ public class Car_Script:MonoBehaviour
 		GetComponent<AudioSource> ().pitch = Mathf.Abs (EngineRPM / MaxEngineRPM * 20) + 1;
 		if (GetComponent<AudioSource> ().pitch > 2)
 			GetComponent<AudioSource> ().pitch = 2;
-		GameObject ParkingAreaPlane = GameObject.Find ("ParkingAreaPlane");
 		// Torque is divided by the gear ratio, so lower ratios push harder. With 800 torque and
 		// ratio 4 at full yAxis, each front wheel gets 200.
 		FrontLeftWheel.motorTorque = EngineTorque / GearRatio [CurrentGear] * yAxis;
@@ -385,7 +382,6 @@ public class Car_Script:MonoBehaviour
 		BackLeftWheel.brakeTorque = 0;
 		BackRightWheel.brakeTorque = 0;
 		
-		int touchCount=Input.touchCount;
 		// Update and clean trackers
 		foreach(TouchTracker t in trackers)
 		{
@@ -438,20 +434,15 @@ public class Car_Script:MonoBehaviour
 			isPaused = !isPaused;
 			if(isPaused)
 			{
-				isPaused = true;
 				timer = startTime;		
 				transform.GetComponent<Rigidbody>().Sleep();
 			}
 			else
 			{
-				if(!isPaused)
-				{
-					isPaused = false;		
-					CameraViewChanged = false;
-					// The paused span is added to the allowed duration. For example, pausing with
-					// timer 12 and resuming 20.5 s after level load extends timeDuration by 8.5.
-					timeDuration += Time.timeSinceLevelLoad - timer;
-				}
+				CameraViewChanged = false;
+				// The paused span is added to the allowed duration. For example, pausing with
+				// timer 12 and resuming 20.5 s after level load extends timeDuration by 8.5.
+				timeDuration += Time.timeSinceLevelLoad - timer;
 			}
 		}
 
@@ -530,8 +521,7 @@ public class Car_Script:MonoBehaviour
 		if (contact.gameObject.name == "RedBlock") {
 			// Hits on a RedBlock within 1.5 s of the last counted one are ignored, so a single
 			// scrape costs one chance only.
-			float temp = Time.time - lastTime;
-			if (temp >= 1.5f) {
+			if (Time.time - lastTime >= 1.5f) {
 				TotalChance--;
 				lastTime = Time.time;
 				// Chances run 3, 2, 1, 0, and reaching 0 marks the car as crashed. Further hits
@@ -566,7 +556,7 @@ public class Car_Script:MonoBehaviour
 		int AppropriateGear;
 		if (EngineRPM >= MaxEngineRPM) {
 			AppropriateGear = CurrentGear;
-			for (int i = 0; i < (this.GearRatio).Length; i++) {
+			for (int i = 0; i < GearRatio.Length; i++) {
 				if ((FrontRightWheel.rpm * GearRatio [i]) < MaxEngineRPM) {
 					AppropriateGear = i;
 					break;
@@ -576,7 +566,7 @@ public class Car_Script:MonoBehaviour
 		}
 		if (EngineRPM <= MinEngineRPM) {
 			AppropriateGear = CurrentGear;
-			for (int j = (this.GearRatio).Length - 1; j >= 0; j--) {
+			for (int j = GearRatio.Length - 1; j >= 0; j--) {
 				if ((FrontRightWheel.rpm * GearRatio [j]) > MinEngineRPM) {
 					AppropriateGear = j;
 					break;
@@ -588,7 +578,7 @@ public class Car_Script:MonoBehaviour
 	
 	public virtual void  UpdateSettings ()
 	{
-		pos = new Vector2 ((150), h - 150);
+		pos = new Vector2 (150, h - 150);
 		rect = new Rect (0.02f * w, 0.54f * h, 0.25f * w, 0.25f * w);
 		pivot = new Vector2 (rect.xMin + rect.width * 0.5f, rect.yMin + rect.height * 0.5f);
 	}
@@ -598,12 +588,11 @@ public class Car_Script:MonoBehaviour
 		showGUI ();
 		// The displayed seconds are the allowed duration minus the elapsed count. With a duration
 		// of 40 and startTime 13, the timer shows "00:27".
-		Etimer = (( int)(timeDuration - startTime));
+		Etimer = (int)(timeDuration - startTime);
 	}
 	
 	public virtual void  ShowDialog (eDialogs dialog)
 	{
-		bool isSuccess = true;
 		CameraViewChanged = true;
 		if (dialog == eDialogs.Success) {
 			
@@ -629,11 +618,11 @@ public class Car_Script:MonoBehaviour
 		
 			// firstStart is true while driving, so the slide-in tween starts once for each dialog
 			// that appears.
-			if (firstStart == isSuccess) {
+			if (firstStart) {
 				firstStart = false;
 				// The dialog group slides from 0.8 of the screen width to the left edge over one
 				// second. Its completion starts the star chain with step 1.
-				LeanTween.move (GroupRect, new Vector2 (0 * w, 0 * h), 1f, new object[]{"ease", LeanTweenType.easeOutBack, "onComplete", new Action<int>(AnimateStar), "onCompleteParam", 1});
+				LeanTween.move (GroupRect, Vector2.zero, 1f, new object[]{"ease", LeanTweenType.easeOutBack, "onComplete", new Action<int>(AnimateStar), "onCompleteParam", 1});
 			
 			// These zero-length tweens hide each large active star and park it before the chain
 			// animates it into its slot.
@@ -663,9 +652,9 @@ public class Car_Script:MonoBehaviour
 			
 			GUI.EndGroup ();
 			
-			if (firstStart == isSuccess) {
+			if (firstStart) {
 				firstStart = false;
-				LeanTween.move (GroupRect, new Vector2 (0 * w, 0 * h), 1f, new object[]{"ease", LeanTweenType.easeOutBack, "onComplete", new Action<int>(AnimateStar), "onCompleteParam", 1});
+				LeanTween.move (GroupRect, Vector2.zero, 1f, new object[]{"ease", LeanTweenType.easeOutBack, "onComplete", new Action<int>(AnimateStar), "onCompleteParam", 1});
 			}
 		} else if (dialog == eDialogs.TimeOver) {
 			
@@ -680,9 +669,9 @@ public class Car_Script:MonoBehaviour
 			
 			GUI.EndGroup ();
 					
-			if (firstStart == isSuccess) {
+			if (firstStart) {
 				firstStart = false;
-				LeanTween.move (GroupRect, new Vector2 (0 * w, 0 * h), 1f, new object[]{"ease", LeanTweenType.easeOutBack, "onComplete", new Action<int>(AnimateStar), "onCompleteParam", 1});
+				LeanTween.move (GroupRect, Vector2.zero, 1f, new object[]{"ease", LeanTweenType.easeOutBack, "onComplete", new Action<int>(AnimateStar), "onCompleteParam", 1});
 			}
 		} else if (dialog == eDialogs.Paused) {
 			
@@ -705,9 +694,9 @@ public class Car_Script:MonoBehaviour
 			
 			GUI.EndGroup ();
 			
-			if (firstStart == isSuccess) {
+			if (firstStart) {
 				firstStart = false;
-				LeanTween.move (GroupRect, new Vector2 (0 * w, 0 * h), 1f, new object[]{"ease", LeanTweenType.easeOutBack, "onComplete", new Action<int>(AnimateStar), "onCompleteParam", 1});
+				LeanTween.move (GroupRect, Vector2.zero, 1f, new object[]{"ease", LeanTweenType.easeOutBack, "onComplete", new Action<int>(AnimateStar), "onCompleteParam", 1});
 			}
 		}
 	}
@@ -730,8 +719,8 @@ public class Car_Script:MonoBehaviour
 		} else if (cameraCurrentView == eCameraAngles.BirdView) {
 			
 			CameraButtonStyle.normal.background = HudViewTex;
-			transform.Find ("Main Camera").transform.Rotate (new Vector3 ((-80), 0, 0));
-			transform.Find ("Main Camera").transform.Translate (new Vector3 (0, (-15), 5.4f));
+			transform.Find ("Main Camera").transform.Rotate (new Vector3 (-80, 0, 0));
+			transform.Find ("Main Camera").transform.Translate (new Vector3 (0, -15, 5.4f));
 			cameraCurrentView = eCameraAngles.Hud;
 			
 			// The mirror camera is active only in the Hud view.
@@ -771,12 +760,6 @@ public class Car_Script:MonoBehaviour
 	
 	public virtual void  showGUI ()
 	{
-		float ButtonWidth = Screen.height / 3;
-		float ButtonHeight = Screen.height / 4;
-		
-		float ButtonY = Screen.height / 2 - ButtonHeight / 2;	
-		
-		
 		if (GUI.Button (PausedRect.rect, string.Empty, PausedButtonStyle)) {
 			isPaused = true;
 			timer = startTime;
@@ -787,7 +770,7 @@ public class Car_Script:MonoBehaviour
 			setCameraView ();
 		
 		if (!isCrashed && !levelCompleted && !isPaused)
-			startTime = (( int)(Time.timeSinceLevelLoad+1));
+			startTime = (int)(Time.timeSinceLevelLoad+1);
 		
 		// Time runs out once the elapsed count reaches the duration. The timer text is then no
 		// longer updated.
@@ -830,7 +813,7 @@ public class Car_Script:MonoBehaviour
 			transform.GetComponent<Rigidbody>().Sleep();
 			// Score is the number of seconds left. It is written and saved on every GUI pass while
 			// the success dialog is shown.
-			score = (( int)(timeDuration - startTime));	
+			score = (int)(timeDuration - startTime);	
 			PlayerPrefs.SetInt (Application.loadedLevelName,score);
 			// The next level is unlocked by setting the LockedLevel key for the next scene index
 			// to 1.
@@ -881,12 +864,12 @@ public class Car_Script:MonoBehaviour
 
 	public virtual TouchTracker BeginTracking(Touch touch)
 	{
-		TouchTracker tracker1 = new TouchTracker(touch, transform);
-		trackers.Add(tracker1);
-		trackerLookup[touch.fingerId] = tracker1;
+		TouchTracker tracker = new TouchTracker(touch, transform);
+		trackers.Add(tracker);
+		trackerLookup[touch.fingerId] = tracker;
 
 		Debug.LogError("BeginTrack");
-		return tracker1;
+		return tracker;
 	}
 
 	public virtual void EndTracking (TouchTracker tracker)
@@ -902,7 +885,7 @@ public class Car_Script:MonoBehaviour
 	{
 		// Font size scales with the shorter screen side. On a 1280 by 720 screen, a ratio of 20
 		// gives 36.
-		return (( int)(Mathf.Min(Screen.width,Screen.height)/Ratio));
+		return Mathf.Min(Screen.width,Screen.height)/Ratio;
 	}
 
 	public Car_Script ()
@@ -911,7 +894,7 @@ public class Car_Script:MonoBehaviour
 		MaxEngineRPM = 3000f;
 		MinEngineRPM = 1000f;
 		isParkingGear = true;
-		size = new Vector2 (280*1,280*1);
+		size = new Vector2 (280,280);
 		timeDuration = 90;
 		trackers = new ArrayList();
 		trackerLookup = new Hashtable();
