@@ -54,7 +54,7 @@ public class Car_Script:MonoBehaviour
 	public float yAxis;
 	public float xAxis;
 	public GUIStyle textStyle;
-	private int startTime;
+	private int elapsedTime;
 	private double timeDuration;
 	public ArrayList trackers;
 	public Hashtable trackerLookup;
@@ -128,7 +128,7 @@ public class Car_Script:MonoBehaviour
 
 	public virtual void  Awake ()
 	{
-		startTime = (int)Time.time;
+		elapsedTime = (int)Time.time;
 		w = Screen.width;
 		h = Screen.height;
 	}
@@ -434,7 +434,7 @@ public class Car_Script:MonoBehaviour
 			isPaused = !isPaused;
 			if(isPaused)
 			{
-				timer = startTime;		
+				timer = elapsedTime;		
 				transform.GetComponent<Rigidbody>().Sleep();
 			}
 			else
@@ -510,10 +510,10 @@ public class Car_Script:MonoBehaviour
 	/// Stores the drawn wheel rotation and turns it into the steering input. A wheel angle of the
 	/// 500 maximum gives xAxis 4, which is 60 degrees of steer.
 	/// </summary>
-	public virtual void  SetWheelRotation (float WheelAngle)
+	public virtual void  SetWheelRotation (float angle)
 	{
-		rotAngle = wheelAngle;
-		xAxis = wheelAngle / 125;
+		rotAngle = angle;
+		xAxis = angle / 125;
 	}
 
 	public virtual void  OnCollisionEnter (Collision contact)
@@ -587,8 +587,8 @@ public class Car_Script:MonoBehaviour
 	{
 		showGUI ();
 		// The displayed seconds are the allowed duration minus the elapsed count. With a duration
-		// of 40 and startTime 13, the timer shows "00:27".
-		Etimer = (int)(timeDuration - startTime);
+		// of 40 and elapsedTime 13, the timer shows "00:27".
+		Etimer = (int)(timeDuration - elapsedTime);
 	}
 	
 	public virtual void  ShowDialog (eDialogs dialog)
@@ -762,7 +762,7 @@ public class Car_Script:MonoBehaviour
 	{
 		if (GUI.Button (PausedRect.rect, string.Empty, PausedButtonStyle)) {
 			isPaused = true;
-			timer = startTime;
+			timer = elapsedTime;
 			
 			transform.GetComponent<Rigidbody>().Sleep();
 		}
@@ -770,11 +770,11 @@ public class Car_Script:MonoBehaviour
 			setCameraView ();
 		
 		if (!isCrashed && !levelCompleted && !isPaused)
-			startTime = (int)(Time.timeSinceLevelLoad+1);
+			elapsedTime = (int)(Time.timeSinceLevelLoad+1);
 		
 		// Time runs out once the elapsed count reaches the duration. The timer text is then no
 		// longer updated.
-		if(startTime < timeDuration)
+		if(elapsedTime < timeDuration)
 		{
 			Timee.text=(Etimer/60).ToString("00")+":"+(Etimer%60).ToString("00");
 		}
@@ -813,7 +813,7 @@ public class Car_Script:MonoBehaviour
 			transform.GetComponent<Rigidbody>().Sleep();
 			// Score is the number of seconds left. It is written and saved on every GUI pass while
 			// the success dialog is shown.
-			score = (int)(timeDuration - startTime);	
+			score = (int)(timeDuration - elapsedTime);	
 			PlayerPrefs.SetInt (Application.loadedLevelName,score);
 			// The next level is unlocked by setting the LockedLevel key for the next scene index
 			// to 1.
