@@ -21,9 +21,6 @@ public class LevelAnimation : MonoBehaviour
     public virtual IEnumerator  Animate()
     {
 
-        bool thereAreMoreFrames;
-        thereAreMoreFrames = false;
-
         // Past the last frame, a looping animation wraps to frame 0.
         if (currentFrame >= frames.Length)
         {
@@ -43,10 +40,7 @@ public class LevelAnimation : MonoBehaviour
 
         // Each pass starts a fresh coroutine for the next frame instead of looping inside this
         // one.
-        if (thereAreMoreFrames == false)
-        {
-            StartCoroutine("Animate");
-        }
+        StartCoroutine("Animate");
     }
 
     public virtual void  Update()

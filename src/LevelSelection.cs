@@ -91,19 +91,17 @@ public class LevelSelection : MonoBehaviour
 
     public virtual void  drawLevel(int level, float x, float y)
     {
-        Rect Lpos;
         // Button height is 0.08 of the menu width rather than its height, so the buttons keep
         // their shape.
-        Lpos = new Rect(x * menuPos.width, y * menuPos.height, 0.1f * menuPos.width, 0.08f * menuPos.width);
+        Rect Lpos = new Rect(x * menuPos.width, y * menuPos.height, 0.1f * menuPos.width, 0.08f * menuPos.width);
 
-        bool active;
-        active = false;
+        bool levelLocked;
         // Level 1 and every level whose "LockedLevel<n>" key is set get the unlocked style.
         if (level == 1 || PlayerPrefs.GetInt("LockedLevel" + level) != 0)
-            active = false;
+            levelLocked = false;
         else
-            active = true;
-        if (!active)
+            levelLocked = true;
+        if (!levelLocked)
         {
             if (GUI.Button(Lpos, string.Empty, unlockStyle))
                 Application.LoadLevel(string.Empty + level);
